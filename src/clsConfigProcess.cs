@@ -11,6 +11,12 @@ namespace clsImgAggrPrj
     {
         /// <summary>1つのプロット画面に表示できる最大ファイル数</summary>
         public int AnalysisMaxPlot = 20;
+
+        /// <summary>Autorgのパス（プログラムと同じフォルダからの相対、または絶対パス）</summary>
+        public string AutorgPath = "";
+
+        /// <summary>Autorg_talvitecのパス（プログラムと同じフォルダからの相対、または絶対パス）</summary>
+        public string AutorgTalvitecPath = "";
     }
 
     /// <summary>

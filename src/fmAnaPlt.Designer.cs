@@ -1,0 +1,168 @@
+using System.Drawing;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+
+namespace SAngler
+{
+    partial class fmAnaPlt
+    {
+        /// <summary>
+        /// 必要なデザイナー変数
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// 使用中のリソースをすべてクリーンアップします。
+        /// </summary>
+        /// <param name="disposing">マネージド リソースを破棄する場合は true を指定し、その他の場合は false を指定します。</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows フォーム デザイナーで生成されたコード
+
+        /// <summary>
+        /// 画面の部品を作る
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.chtMain = new Chart();
+            this.pnlTool = new FlowLayoutPanel();
+            this.btnOpen = new Button();
+            this.lblAutorg = new Label();
+            this.cmbAutorg = new ComboBox();
+            this.pnlRight = new Panel();
+            this.dgPltFileList = new DataGridView();
+            this.grpPoint = new GroupBox();
+            this.lblPltFile = new Label();
+            this.lblPltX = new Label();
+            this.lblPltY = new Label();
+            this.pnlBottom = new Panel();
+            this.pnlGuiResult = new Panel();
+            this.sbvGuiResult = new VScrollBar();
+            this.ssStatus = new StatusStrip();
+            this.tsStatus = new ToolStripStatusLabel();
+            this.tsProgress = new ToolStripProgressBar();
+            this.pnlAction = new Panel();
+            this.lblAction = new Label();
+            this.SuspendLayout();
+            //
+            // chtMain
+            //
+            this.chtMain.Dock = DockStyle.Fill;
+            this.chtMain.ChartAreas.Add(new ChartArea());
+            //
+            // pnlTool
+            //
+            this.pnlTool.Dock = DockStyle.Top;
+            this.pnlTool.AutoSize = true;
+            this.pnlTool.Padding = new Padding(3);
+            this.btnOpen.Text = "Open...";
+            this.btnOpen.Click += new System.EventHandler(this.btnOpen_Click);
+            this.lblAutorg.Text = "Autorg:";
+            this.lblAutorg.AutoSize = true;
+            this.lblAutorg.Margin = new Padding(8, 8, 0, 0);
+            this.cmbAutorg.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.cmbAutorg.Width = 120;
+            this.cmbAutorg.Items.AddRange(new object[] { emAutorgAppIndex.Autorg.ToString(), emAutorgAppIndex.Autorg_talvitec.ToString() });
+            this.cmbAutorg.SelectedIndex = 0;
+            this.cmbAutorg.SelectedIndexChanged += new System.EventHandler(this.cmbAutorg_SelectedIndexChanged);
+            this.pnlTool.Controls.AddRange(new Control[] { this.btnOpen, this.lblAutorg, this.cmbAutorg });
+            //
+            // pnlRight
+            //
+            this.pnlRight.Dock = DockStyle.Right;
+            this.pnlRight.Width = 320;
+            this.dgPltFileList.Dock = DockStyle.Fill;
+            this.dgPltFileList.AllowUserToAddRows = false;
+            this.dgPltFileList.AllowUserToDeleteRows = false;
+            this.dgPltFileList.RowHeadersVisible = false;
+            this.dgPltFileList.BackgroundColor = Color.White;
+            this.dgPltFileList.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = "Show", Width = 45 });
+            this.dgPltFileList.Columns.Add(new DataGridViewImageColumn { HeaderText = "Color", Width = 45, ReadOnly = true });
+            this.dgPltFileList.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "File", ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
+            this.dgPltFileList.CurrentCellDirtyStateChanged += new System.EventHandler(this.dgPltFileList_CurrentCellDirtyStateChanged);
+            this.dgPltFileList.CellValueChanged += new DataGridViewCellEventHandler(this.dgPltFileList_CellValueChanged);
+            this.grpPoint.Dock = DockStyle.Bottom;
+            this.grpPoint.Height = 80;
+            this.grpPoint.Text = "Point";
+            this.lblPltFile.SetBounds(8, 18, 300, 18);
+            this.lblPltX.SetBounds(8, 36, 300, 18);
+            this.lblPltY.SetBounds(8, 54, 300, 18);
+            this.lblPltFile.Text = this.lblPltX.Text = this.lblPltY.Text = DEF_STR;
+            this.grpPoint.Controls.AddRange(new Control[] { this.lblPltFile, this.lblPltX, this.lblPltY });
+            this.pnlRight.Controls.Add(this.dgPltFileList);
+            this.pnlRight.Controls.Add(this.grpPoint);
+            //
+            // pnlBottom: ギニエ解析結果
+            //
+            this.pnlBottom.Dock = DockStyle.Bottom;
+            this.pnlBottom.Height = 130;
+            this.pnlGuiResult.Dock = DockStyle.Fill;
+            this.pnlGuiResult.BackColor = Color.White;
+            this.pnlGuiResult.Resize += new System.EventHandler(this.pnlGuiResult_Resize);
+            this.sbvGuiResult.Dock = DockStyle.Right;
+            this.sbvGuiResult.ValueChanged += new System.EventHandler(this.sbvGuiResult_ValueChanged);
+            this.pnlBottom.Controls.Add(this.pnlGuiResult);
+            this.pnlBottom.Controls.Add(this.sbvGuiResult);
+            //
+            // ssStatus
+            //
+            this.tsProgress.Visible = false;
+            this.ssStatus.Items.AddRange(new ToolStripItem[] { this.tsStatus, this.tsProgress });
+            //
+            // pnlAction
+            //
+            this.pnlAction.Size = new Size(200, 60);
+            this.pnlAction.BorderStyle = BorderStyle.FixedSingle;
+            this.pnlAction.BackColor = Color.LightYellow;
+            this.pnlAction.Visible = false;
+            this.pnlAction.Anchor = AnchorStyles.None;
+            this.lblAction.Text = "Processing...";
+            this.lblAction.Dock = DockStyle.Fill;
+            this.lblAction.TextAlign = ContentAlignment.MiddleCenter;
+            this.pnlAction.Controls.Add(this.lblAction);
+            //
+            // fmAnaPlt
+            //
+            this.ClientSize = new Size(1100, 700);
+            this.Controls.Add(this.pnlAction);
+            this.Controls.Add(this.chtMain);
+            this.Controls.Add(this.pnlRight);
+            this.Controls.Add(this.pnlBottom);
+            this.Controls.Add(this.pnlTool);
+            this.Controls.Add(this.ssStatus);
+            this.FormClosed += new FormClosedEventHandler(this.fmAnaPlt_FormClosed);
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        #endregion
+
+        private Chart chtMain;
+        private FlowLayoutPanel pnlTool;
+        private Button btnOpen;
+        private Label lblAutorg;
+        private ComboBox cmbAutorg;
+        private Panel pnlRight;
+        private DataGridView dgPltFileList;
+        private GroupBox grpPoint;
+        private Label lblPltFile;
+        private Label lblPltX;
+        private Label lblPltY;
+        private Panel pnlBottom;
+        private Panel pnlGuiResult;
+        private VScrollBar sbvGuiResult;
+        private StatusStrip ssStatus;
+        private ToolStripStatusLabel tsStatus;
+        private ToolStripProgressBar tsProgress;
+        private Panel pnlAction;
+        private Label lblAction;
+    }
+}

@@ -1,0 +1,590 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using clsImgAggrPrj;
+
+namespace SAngler
+{
+    /// <summary>
+    /// プロット画面
+    /// </summary>
+    public partial class fmAnaPlt : Form
+    {
+        #region Const
+
+        /// <summary>
+        /// 点情報の既定表示
+        /// </summary>
+        private const string DEF_STR = "-";
+
+        /// <summary>
+        /// 追加ファイルのログ（プログラムと同じフォルダ）
+        /// </summary>
+        private const string ADD_FILE_LOG = "AddFile.log";
+
+        /// <summary>
+        /// ギニエ解析結果1行の高さ
+        /// </summary>
+        private const int GUI_RESULT_ROW_HEIGHT = 16;
+
+        #endregion Const
+
+        #region Privateメンバ
+
+        /// <summary>メイン画面</summary>
+        private fmMain FORM_MAIN;
+
+        /// <summary>プロット画面の管理</summary>
+        private clsAnaPlt _cAnaPlt;
+
+        /// <summary>設定情報</summary>
+        private clsConfigProcess _cConfPrc;
+
+        /// <summary>出力クラス</summary>
+        private clsAnalysisOutput _cOutput;
+
+        /// <summary>色テーブル</summary>
+        private clsColorTable _cColorTable = new clsColorTable();
+
+        /// <summary>この画面の情報</summary>
+        private clsAnaFrmInfo m_cAnaFrmData = new clsAnaFrmInfo();
+
+        /// <summary>表示ファイル群</summary>
+        private List<clsAnalysisInfo> m_arrAnalysisList = new List<clsAnalysisInfo>();
+
+        /// <summary>ギニエ解析結果（Guinier, N-Kratkyのみ、m_arrAnalysisListと同じ並び）</summary>
+        private List<clsAnaGuiResult> m_arrAnaGuiResult = new List<clsAnaGuiResult>();
+
+        /// <summary>全ファイルのX位置（昇順）</summary>
+        private double[] m_arrDataRange = new double[0];
+
+        /// <summary>X軸ラベル</summary>
+        private string m_sChartLabelX = "Q";
+
+        /// <summary>X軸ラベルの単位</summary>
+        private string m_sChartLabelXUnit = "";
+
+        /// <summary>Y軸ラベル</summary>
+        private string m_sChartLabelY = "";
+
+        /// <summary>両対数表示</summary>
+        private bool m_bDoubleLog;
+
+        /// <summary>マーカー表示</summary>
+        private bool m_bPltMark;
+
+        /// <summary>右側の情報表示</summary>
+        private bool m_bShowRight = true;
+
+        /// <summary>プロットの種類</summary>
+        private SeriesChartType m_emPltType = SeriesChartType.Line;
+
+        /// <summary>N-Kratkyで使うAutorg</summary>
+        private emAutorgAppIndex _emNkratkyAutorg = emAutorgAppIndex.Autorg;
+
+        /// <summary>表示範囲を指定中</summary>
+        private bool PLOT_ZOOM;
+
+        /// <summary>表示範囲の最小値</summary>
+        private PointF PLT_SHOW_VAL_MIN;
+
+        /// <summary>表示範囲の最大値</summary>
+        private PointF PLT_SHOW_VAL_MAX;
+
+        /// <summary>全データ範囲の最小値</summary>
+        private PointF m_ptAllValMin;
+
+        /// <summary>全データ範囲の最大値</summary>
+        private PointF m_ptAllValMax;
+
+        /// <summary>
+        /// 全データ範囲の最小値（表示範囲を指定していない間は表示範囲も同じ）
+        /// </summary>
+        private PointF PLT_ALL_VAL_MIN
+        {
+            get { return m_ptAllValMin; }
+            set { m_ptAllValMin = value; if (!PLOT_ZOOM) PLT_SHOW_VAL_MIN = value; }
+        }
+
+        /// <summary>
+        /// 全データ範囲の最大値（表示範囲を指定していない間は表示範囲も同じ）
+        /// </summary>
+        private PointF PLT_ALL_VAL_MAX
+        {
+            get { return m_ptAllValMax; }
+            set { m_ptAllValMax = value; if (!PLOT_ZOOM) PLT_SHOW_VAL_MAX = value; }
+        }
+
+        #endregion Privateメンバ
+
+        #region コンストラクタ
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="fmParent">メイン画面</param>
+        /// <param name="cAnaPlt">プロット画面の管理</param>
+        /// <param name="cConf">設定情報</param>
+        /// <param name="emMode">プロットモード</param>
+        public fmAnaPlt(fmMain fmParent, clsAnaPlt cAnaPlt, clsConfigProcess cConf, emAnaPltMode emMode)
+        {
+            InitializeComponent();
+
+            FORM_MAIN = fmParent;
+            _cAnaPlt = cAnaPlt;
+            _cConfPrc = cConf;
+            _cOutput = new clsAnalysisOutput(_cConfPrc, Application.ProductName, Application.ProductVersion, FORM_MAIN.SAVE_FILE_EXTENSION);
+            m_cAnaFrmData.emClass = emMode;
+
+            bool bGuinier = emMode.Equals(emAnaPltMode.Guinier) || emMode.Equals(emAnaPltMode.N_Kratky);
+            pnlBottom.Visible = bGuinier;
+            pnlGuiResult_SetDataAll(0);
+            lblAutorg.Visible = cmbAutorg.Visible = bGuinier;
+            Text = emMode + " plot";
+            SetStatusDone();
+
+            _cAnaPlt.UpdateArrAnaListInfo(m_cAnaFrmData);
+        }
+
+        /// <summary>
+        /// 画面を閉じたら一覧から外す
+        /// </summary>
+        private void fmAnaPlt_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            _cAnaPlt.RemoveArrAnaListInfo(m_cAnaFrmData.sId);
+            FORM_MAIN.UpdateAnaPltList();
+        }
+
+        #endregion コンストラクタ
+
+        #region 操作
+
+        /// <summary>
+        /// datファイルを開く
+        /// </summary>
+        private void btnOpen_Click(object sender, EventArgs e)
+        {
+            using (OpenFileDialog dlg = new OpenFileDialog())
+            {
+                dlg.Filter = "dat file (*.dat)|*.dat|All files (*.*)|*.*";
+                dlg.Multiselect = true;
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                {
+                    LoadDatFiles(dlg.FileNames);
+                }
+            }
+        }
+
+        /// <summary>
+        /// ファイルを読み込んで描画する
+        /// </summary>
+        /// <param name="arrFile">ファイル群</param>
+        private void LoadDatFiles(string[] arrFile)
+        {
+            EntryAnaFileList(arrFile);
+            if (m_arrAnalysisList.Count > 0)
+            {
+                GetChartLabel();
+                RedrawPlot();
+            }
+        }
+
+        /// <summary>
+        /// 再描画する（Guinierでは近似直線も）
+        /// </summary>
+        private void RedrawPlot()
+        {
+            UpdatePlot();
+            if (m_cAnaFrmData.emClass.Equals(emAnaPltMode.Guinier))
+            {
+                DrawGuinierLine();
+                chtMain.Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// N-Kratkyで使うAutorgの選択
+        /// </summary>
+        private void cmbAutorg_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            _emNkratkyAutorg = (emAutorgAppIndex)cmbAutorg.SelectedIndex;
+        }
+
+        #endregion 操作
+
+        #region ファイル一覧
+
+        /// <summary>
+        /// ファイル一覧を表示する
+        /// </summary>
+        private void dgPltFileList_Set()
+        {
+            dgPltFileList.Rows.Clear();
+            foreach (clsAnalysisInfo cInfo in m_arrAnalysisList)
+            {
+                dgPltFileList.Rows.Add(cInfo.bEnable, GetSampleBmp(cInfo.iColor), Path.GetFileName(cInfo.sFileName));
+            }
+        }
+
+        /// <summary>
+        /// チェックボックスの変更をすぐに確定する
+        /// </summary>
+        private void dgPltFileList_CurrentCellDirtyStateChanged(object sender, EventArgs e)
+        {
+            if (dgPltFileList.IsCurrentCellDirty)
+            {
+                dgPltFileList.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            }
+        }
+
+        /// <summary>
+        /// 表示チェックの変更で再描画する
+        /// </summary>
+        private void dgPltFileList_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.ColumnIndex != 0 || e.RowIndex < 0) return;
+
+            m_arrAnalysisList[e.RowIndex].bEnable = (bool)dgPltFileList[0, e.RowIndex].Value;
+            RedrawPlot();
+        }
+
+        /// <summary>
+        /// 追加したファイルをログに書く
+        /// </summary>
+        /// <param name="arrFile">追加したファイル群</param>
+        /// <param name="retLines">書いた行</param>
+        private void SetAddFileLog(List<string> arrFile, ref List<string> retLines)
+        {
+            foreach (string strFile in arrFile)
+            {
+                retLines.Add(clsCommonUtil.getDate("yyyy/MM/dd", "HH:mm:ss") + "\t" + m_cAnaFrmData.emClass + "\t" + strFile);
+            }
+            File.AppendAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ADD_FILE_LOG), retLines);
+        }
+
+        #endregion ファイル一覧
+
+        #region 表示範囲
+
+        /// <summary>
+        /// 全データの範囲を取得する（X:全ファイルのX位置、Y:表示ファイルのプロット値）
+        /// </summary>
+        private void GetDataMinMax(emAnaPltMode emCls, ref double retXMin, ref double retXMax, ref double retYMin, ref double retYMax)
+        {
+            if (m_arrDataRange.Length > 0)
+            {
+                retXMin = m_arrDataRange[0];
+                retXMax = m_arrDataRange[m_arrDataRange.Length - 1];
+            }
+
+            double dYMin = double.PositiveInfinity;
+            double dYMax = double.NegativeInfinity;
+            for (int i = 0; i < m_arrAnalysisList.Count; i++)
+            {
+                if (!m_arrAnalysisList[i].bEnable) continue;
+                foreach (DataPoint pt in GetSeriesData(i, emCls, m_emPltType, m_bPltMark).Points)
+                {
+                    if (!clsCommonUtil.checkDoubleValueEnable(pt.YValues[0])) continue;
+                    dYMin = Math.Min(dYMin, pt.YValues[0]);
+                    dYMax = Math.Max(dYMax, pt.YValues[0]);
+                }
+            }
+            if (dYMin <= dYMax)
+            {
+                retYMin = dYMin;
+                retYMax = dYMax;
+            }
+        }
+
+        /// <summary>
+        /// 表示範囲を全データ範囲に戻す
+        /// </summary>
+        private void SetChartZoomReset()
+        {
+            PLT_SHOW_VAL_MIN = PLT_ALL_VAL_MIN;
+            PLT_SHOW_VAL_MAX = PLT_ALL_VAL_MAX;
+            SetScaleArea();
+            chtMain.Invalidate();
+        }
+
+        #endregion 表示範囲
+
+        #region 状態表示
+
+        /// <summary>
+        /// 状態を表示する
+        /// </summary>
+        private void SetStatuslbl(string sMsg)
+        {
+            tsStatus.Text = sMsg;
+            ssStatus.Refresh();
+        }
+
+        /// <summary>
+        /// 完了を表示する
+        /// </summary>
+        private void SetStatusDone()
+        {
+            SetStatuslbl("Ready");
+        }
+
+        /// <summary>
+        /// 進捗バーの設定
+        /// </summary>
+        private void tsProgress_Set(int iMax, int iValue)
+        {
+            tsProgress.Maximum = iMax;
+            tsProgress.Value = iValue;
+        }
+
+        /// <summary>
+        /// 進捗バーの表示
+        /// </summary>
+        private void tsProgress_Visible(bool bVisible)
+        {
+            tsProgress.Visible = bVisible;
+        }
+
+        /// <summary>
+        /// 進捗バーの更新
+        /// </summary>
+        private void tsProgress_Update(int iValue)
+        {
+            tsProgress.Value = Math.Min(iValue, tsProgress.Maximum);
+            ssStatus.Refresh();
+        }
+
+        /// <summary>
+        /// 処理中パネルの表示
+        /// </summary>
+        private void pnlAction_Show(bool bShow)
+        {
+            pnlAction.Location = new Point((ClientSize.Width - pnlAction.Width) / 2, (ClientSize.Height - pnlAction.Height) / 2);
+            pnlAction.Visible = bShow;
+            if (bShow)
+            {
+                pnlAction.BringToFront();
+                pnlAction.Refresh();
+            }
+        }
+
+        #endregion 状態表示
+
+        #region ギニエ解析結果
+
+        /// <summary>
+        /// 表示できる結果の行数
+        /// </summary>
+        private int GetGuiResultRows()
+        {
+            return Math.Max(1, pnlGuiResult.ClientSize.Height / GUI_RESULT_ROW_HEIGHT - 1);
+        }
+
+        /// <summary>
+        /// ギニエ解析結果を指定行から表示する
+        /// </summary>
+        /// <param name="iFirst">先頭に表示する結果の位置</param>
+        private void pnlGuiResult_SetDataAll(int iFirst)
+        {
+            pnlGuiResult.SuspendLayout();
+            while (pnlGuiResult.Controls.Count > 0)
+            {
+                pnlGuiResult.Controls[0].Dispose();
+            }
+
+            List<string> arrRow = new List<string>();
+            arrRow.Add(string.Format("{0,-24} {1,-18} {2,-24} {3,-23} {4,-11} {5,-7} {6}",
+                "File", "Rg (dRg)", "I0 (dI0)", "Q range", "QRg limits", "Quality", "Aggregated"));
+            for (int i = iFirst; i < m_arrAnaGuiResult.Count && arrRow.Count <= GetGuiResultRows(); i++)
+            {
+                clsAnaGuiResult cRes = m_arrAnaGuiResult[i];
+                arrRow.Add(string.Format("{0,-24} {1,-18} {2,-24} {3,-23} {4,-11} {5,-7} {6}",
+                    Path.GetFileName(cRes.FileName.Length > 0 ? cRes.FileName : m_arrAnalysisList[i].sFileName),
+                    GetGuiValue(cRes.Rg, cRes.DRg, _cOutput.DigitRg),
+                    GetGuiValue(cRes.I0, cRes.DI0, _cOutput.DigitI0),
+                    GetGuiRange(cRes.cRangeX, 5),
+                    GetGuiRange(cRes.cSRgLimit, _cOutput.DigitSrgLimit),
+                    clsCommonUtil.getStrNumericDouble(cRes.Quality, DEF_STR, "0.00"),
+                    clsCommonUtil.getStrNumericDouble(cRes.Aggregated, DEF_STR)));
+            }
+
+            for (int i = 0; i < arrRow.Count; i++)
+            {
+                pnlGuiResult.Controls.Add(new Label
+                {
+                    Text = arrRow[i],
+                    AutoSize = true,
+                    Font = new Font(FontFamily.GenericMonospace, 8.25f),
+                    Location = new Point(2, i * GUI_RESULT_ROW_HEIGHT)
+                });
+            }
+            pnlGuiResult.ResumeLayout();
+        }
+
+        /// <summary>
+        /// "値 (誤差)" の文字列
+        /// </summary>
+        private static string GetGuiValue(double dVal, double dErr, int iDigit)
+        {
+            return clsCommonUtil.getStrNumericDouble(dVal, DEF_STR, clsCommonUtil.getFormatToString(iDigit))
+                + " (" + clsCommonUtil.getStrNumericDouble(dErr, DEF_STR, "0.00E+0") + ")";
+        }
+
+        /// <summary>
+        /// "最小 - 最大" の文字列
+        /// </summary>
+        private static string GetGuiRange(clsRange cRange, int iDigit)
+        {
+            string strFmt = clsCommonUtil.getFormatToString(iDigit);
+            return clsCommonUtil.getStrNumericDouble(cRange.Min, DEF_STR, strFmt) + " - " + clsCommonUtil.getStrNumericDouble(cRange.Max, DEF_STR, strFmt);
+        }
+
+        /// <summary>
+        /// スクロールバーの最大値を結果の数に合わせる
+        /// </summary>
+        private void sbvGuiResult_SetMaximum()
+        {
+            sbvGuiResult.LargeChange = GetGuiResultRows();
+            sbvGuiResult.Maximum = Math.Max(0, m_arrAnaGuiResult.Count - 1);
+        }
+
+        /// <summary>
+        /// スクロールで表示行を変える
+        /// </summary>
+        private void sbvGuiResult_ValueChanged(object sender, EventArgs e)
+        {
+            pnlGuiResult_SetDataAll(sbvGuiResult.Value);
+        }
+
+        /// <summary>
+        /// 大きさが変わったら表示行数を変える
+        /// </summary>
+        private void pnlGuiResult_Resize(object sender, EventArgs e)
+        {
+            if (_cOutput == null) return;
+            sbvGuiResult_SetMaximum();
+            pnlGuiResult_SetDataAll(sbvGuiResult.Value);
+        }
+
+        #endregion ギニエ解析結果
+
+        #region ギニエ解析
+
+        /// <summary>
+        /// Autorgでギニエ解析する
+        /// </summary>
+        private bool AutorgOne(clsAnalysisInfo cAna, ref clsAnaGuiResult retResult)
+        {
+            return RunAutorg(cAna, emAutorgAppIndex.Autorg, _cConfPrc.SYSTEM_INFO.AutorgPath, ref retResult);
+        }
+
+        /// <summary>
+        /// Autorg_talvitecでギニエ解析する
+        /// </summary>
+        private bool AutorgTalvitecOne(clsAnalysisInfo cAna, ref clsAnaGuiResult retResult)
+        {
+            return RunAutorg(cAna, emAutorgAppIndex.Autorg_talvitec, _cConfPrc.SYSTEM_INFO.AutorgTalvitecPath, ref retResult);
+        }
+
+        /// <summary>
+        /// 外部のAutorgプログラムを実行して結果を取り込む
+        ///   - 出力：1行目 名前とバージョン、2行目 Rg,RgError,I0,I0Error,First,Last,Quality,Aggregated
+        /// </summary>
+        /// <param name="cAna">解析するファイル</param>
+        /// <param name="emAutorg">Autorgの種類</param>
+        /// <param name="sExe">プログラムのパス</param>
+        /// <param name="retResult">解析結果</param>
+        /// <returns>true:成功 false:失敗（直線なし）</returns>
+        private bool RunAutorg(clsAnalysisInfo cAna, emAutorgAppIndex emAutorg, string sExe, ref clsAnaGuiResult retResult)
+        {
+            retResult.LineEnable = false;
+            retResult.ResidualError.Clear();
+
+            string[] arrOut;
+            try
+            {
+                ProcessStartInfo psi = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, sExe), "\"" + cAna.sFileName + "\"")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                    CreateNoWindow = true
+                };
+                using (Process p = Process.Start(psi))
+                {
+                    arrOut = p.StandardOutput.ReadToEnd().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                    p.StandardError.ReadToEnd();
+                    p.WaitForExit();
+                    if (p.ExitCode != 0 || arrOut.Length < 2) return false;
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+
+            string[] arrVal = arrOut[1].Split(',');
+            double[] dVal = new double[arrVal.Length];
+            for (int i = 0; i < arrVal.Length; i++)
+            {
+                double.TryParse(arrVal[i], NumberStyles.Float, CultureInfo.InvariantCulture, out dVal[i]);
+            }
+            List<clsAnalysisPoint> arrData = cAna.cOrgData.arrData;
+            int iFirst = (int)dVal[4] - 1;
+            int iLast = (int)dVal[5] - 1;
+            if (arrVal.Length < 8 || iFirst < 0 || iLast >= arrData.Count || iFirst > iLast) return false;
+
+            retResult.emAutorg = emAutorg;
+            retResult.AutorgVersion = arrOut[0].Trim();
+            retResult.Rg = dVal[0];
+            retResult.DRg = dVal[1];
+            retResult.I0 = dVal[2];
+            retResult.DI0 = dVal[3];
+            retResult.Quality = dVal[6];
+            retResult.Aggregated = dVal[7];
+            retResult.Conc = cAna.cShowData.dConc;
+            retResult.I0PerC = retResult.I0 / retResult.Conc;
+            retResult.DI0PerC = retResult.DI0 / retResult.Conc;
+            retResult.cRangeX.Min = arrData[iFirst].dFirst;
+            retResult.cRangeX.Max = arrData[iLast].dFirst;
+            retResult.cRangeXsq.Min = arrData[iFirst].dFirstSq;
+            retResult.cRangeXsq.Max = arrData[iLast].dFirstSq;
+
+            // ln I = ln I0 - Rg^2 / 3 * Q^2
+            double dLnI0 = Math.Log(retResult.I0);
+            double dSlope = -retResult.Rg * retResult.Rg / 3.0;
+            retResult.LineFromPos = new PointF((float)arrData[iFirst].dFirstSq, (float)(dLnI0 + dSlope * arrData[iFirst].dFirstSq));
+            retResult.LineToPos = new PointF((float)arrData[iLast].dFirstSq, (float)(dLnI0 + dSlope * arrData[iLast].dFirstSq));
+            for (int i = iFirst; i <= iLast; i++)
+            {
+                retResult.ResidualError.Add(new clsResidualItem
+                {
+                    Xsq = arrData[i].dFirstSq,
+                    ResidualError = arrData[i].dLnI - (dLnI0 + dSlope * arrData[i].dFirstSq)
+                });
+            }
+            retResult.LineEnable = true;
+            return true;
+        }
+
+        /// <summary>
+        /// QRgリミットを求める
+        /// </summary>
+        /// <param name="cAna">解析ファイル</param>
+        /// <param name="cRangeXsq">解析範囲（Q^2）</param>
+        /// <param name="dRg">Rg</param>
+        /// <param name="retLimit">QRgリミット</param>
+        private void GetSRgLimit(clsAnalysisInfo cAna, clsRange cRangeXsq, double dRg, ref clsRange retLimit)
+        {
+            retLimit.Min = Math.Sqrt(cRangeXsq.Min) * dRg;
+            retLimit.Max = Math.Sqrt(cRangeXsq.Max) * dRg;
+        }
+
+        #endregion ギニエ解析
+    }
+}
