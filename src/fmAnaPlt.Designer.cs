@@ -36,6 +36,10 @@ namespace SAngler
             this.pnlTool = new FlowLayoutPanel();
             this.btnOpen = new Button();
             this.lblAutorg = new Label();
+            this.btnAnalysis = new Button();
+            this.btnOutput = new Button();
+            this.btnOutputGui = new Button();
+            this.btnSaveImage = new Button();
             this.cmbAutorg = new ComboBox();
             this.pnlRight = new Panel();
             this.dgPltFileList = new DataGridView();
@@ -73,7 +77,19 @@ namespace SAngler
             this.cmbAutorg.Items.AddRange(new object[] { emAutorgAppIndex.Autorg.ToString(), emAutorgAppIndex.Autorg_talvitec.ToString() });
             this.cmbAutorg.SelectedIndex = 0;
             this.cmbAutorg.SelectedIndexChanged += new System.EventHandler(this.cmbAutorg_SelectedIndexChanged);
-            this.pnlTool.Controls.AddRange(new Control[] { this.btnOpen, this.lblAutorg, this.cmbAutorg });
+            this.btnAnalysis.Text = "Guinier analysis";
+            this.btnAnalysis.AutoSize = true;
+            this.btnAnalysis.Click += new System.EventHandler(this.btnAnalysis_Click);
+            this.btnOutput.Text = "Output data...";
+            this.btnOutput.AutoSize = true;
+            this.btnOutput.Click += new System.EventHandler(this.btnOutput_Click);
+            this.btnOutputGui.Text = "Output Guinier result...";
+            this.btnOutputGui.AutoSize = true;
+            this.btnOutputGui.Click += new System.EventHandler(this.btnOutputGui_Click);
+            this.btnSaveImage.Text = "Save image...";
+            this.btnSaveImage.AutoSize = true;
+            this.btnSaveImage.Click += new System.EventHandler(this.btnSaveImage_Click);
+            this.pnlTool.Controls.AddRange(new Control[] { this.btnOpen, this.lblAutorg, this.cmbAutorg, this.btnAnalysis, this.btnOutput, this.btnOutputGui, this.btnSaveImage });
             //
             // pnlRight
             //
@@ -150,6 +166,10 @@ namespace SAngler
         private Button btnOpen;
         private Label lblAutorg;
         private ComboBox cmbAutorg;
+        private Button btnAnalysis;
+        private Button btnOutput;
+        private Button btnOutputGui;
+        private Button btnSaveImage;
         private Panel pnlRight;
         private DataGridView dgPltFileList;
         private GroupBox grpPoint;

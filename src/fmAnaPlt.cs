@@ -32,6 +32,11 @@ namespace SAngler
         /// </summary>
         private const int GUI_RESULT_ROW_HEIGHT = 16;
 
+        /// <summary>
+        /// 表示ファイルがないときのメッセージ
+        /// </summary>
+        private const string MSG_NO_DATA = "No file is shown.";
+
         #endregion Const
 
         #region Privateメンバ
@@ -144,7 +149,8 @@ namespace SAngler
             bool bGuinier = emMode.Equals(emAnaPltMode.Guinier) || emMode.Equals(emAnaPltMode.N_Kratky);
             pnlBottom.Visible = bGuinier;
             pnlGuiResult_SetDataAll(0);
-            lblAutorg.Visible = cmbAutorg.Visible = bGuinier;
+            lblAutorg.Visible = cmbAutorg.Visible = btnOutputGui.Visible = bGuinier;
+            btnAnalysis.Visible = emMode.Equals(emAnaPltMode.Guinier);
             Text = emMode + " plot";
             SetStatusDone();
 
@@ -213,6 +219,177 @@ namespace SAngler
         private void cmbAutorg_SelectedIndexChanged(object sender, EventArgs e)
         {
             _emNkratkyAutorg = (emAutorgAppIndex)cmbAutorg.SelectedIndex;
+        }
+
+        /// <summary>
+        /// ギニエ解析
+        /// </summary>
+        private void btnAnalysis_Click(object sender, EventArgs e)
+        {
+            if (!CheckDataCount())
+            {
+                clsCommonUtil.showMsg(MSG_NO_DATA);
+                return;
+            }
+
+            string strErr = "";
+            emAutorgAppIndex emAutorg = (emAutorgAppIndex)cmbAutorg.SelectedIndex;
+            pnlAction_Show(true);
+            for (int i = 0; i < m_arrAnalysisList.Count; i++)
+            {
+                clsAnaGuiResult cResult = new clsAnaGuiResult { Id = m_arrAnaGuiResult[i].Id, FileName = m_arrAnaGuiResult[i].FileName };
+                if (!GetGuiResultUpdate(m_arrAnalysisList[i], emAutorg, ref cResult))
+                {
+                    strErr += " - " + m_arrAnalysisList[i].sFileName + "\r\n";
+                }
+                m_arrAnaGuiResult[i] = cResult;
+            }
+            pnlAction_Show(false);
+
+            pnlGuiResult_SetDataAll(sbvGuiResult.Value);
+            RedrawPlot();
+
+            if (strErr.Length > 0)
+            {
+                clsCommonUtil.showMsg("Guinier analysis was failed.\r\n\r\n" + strErr);
+            }
+        }
+
+        /// <summary>
+        /// 解析データの出力（個別ファイルと集約ファイル）
+        /// </summary>
+        private void btnOutput_Click(object sender, EventArgs e)
+        {
+            string strFile = GetSaveFileName("Text file (*.txt)|*.txt");
+            if (strFile != null)
+            {
+                OutputAnalysisData(strFile);
+            }
+        }
+
+        /// <summary>
+        /// 解析データを出力する
+        /// </summary>
+        /// <param name="sFile">保存先ファイル</param>
+        private void OutputAnalysisData(string sFile)
+        {
+            string strDir = Path.GetDirectoryName(sFile);
+            clsAnaOutput cOutData = GetOutputData(sFile);
+            for (int i = 0; i < cOutData.arrList.Count; i++)
+            {
+                clsAnaGuiResult cResult = (cOutData.arrResult.Count > 0) ? cOutData.arrResult[i] : null;
+                if (!_cOutput.OutputIndivAnalysisData(strDir, emStdState.None, cOutData.arrList[i], cResult))
+                {
+                    clsCommonUtil.showMsg(_cOutput.ErrMsg);
+                    return;
+                }
+            }
+            if (!_cOutput.OutputCollectAnalysisData(strDir, emStdState.None, cOutData))
+            {
+                clsCommonUtil.showMsg(_cOutput.ErrMsg);
+            }
+        }
+
+        /// <summary>
+        /// ギニエ解析結果の出力（集約ファイルと解析したファイルごとの残差）
+        /// </summary>
+        private void btnOutputGui_Click(object sender, EventArgs e)
+        {
+            string strFile = GetSaveFileName("Text file (*.txt)|*.txt");
+            if (strFile != null)
+            {
+                OutputGuinierResult(strFile);
+            }
+        }
+
+        /// <summary>
+        /// ギニエ解析結果を出力する
+        /// </summary>
+        /// <param name="sFile">保存先ファイル</param>
+        private void OutputGuinierResult(string sFile)
+        {
+            string strDir = Path.GetDirectoryName(sFile);
+            clsAnaOutput cOutData = GetOutputData(sFile);
+            if (!_cOutput.OutputCollectGuinierResult(strDir, cOutData))
+            {
+                clsCommonUtil.showMsg(_cOutput.ErrMsg);
+                return;
+            }
+            for (int i = 0; i < cOutData.arrResult.Count; i++)
+            {
+                if (!cOutData.arrResult[i].LineEnable) continue;
+
+                string strResFile = Path.Combine(strDir, clsCommonUtil.getFileNameWithoutExtension(cOutData.arrList[i].sFileName) + "_res.txt");
+                if (!_cOutput.OutputGuinierResidualError(strResFile, cOutData.arrResult[i], cOutData.arrList[i].sFileName))
+                {
+                    clsCommonUtil.showMsg(_cOutput.ErrMsg);
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// チャートとファイル一覧を画像で保存する
+        /// </summary>
+        private void btnSaveImage_Click(object sender, EventArgs e)
+        {
+            string strFile = GetSaveFileName("PNG (*.png)|*.png|JPEG (*.jpg)|*.jpg|Bitmap (*.bmp)|*.bmp");
+            if (strFile != null)
+            {
+                SaveChartImage(strFile);
+            }
+        }
+
+        /// <summary>
+        /// チャートとファイル一覧を画像で保存する
+        /// </summary>
+        /// <param name="sFile">保存先ファイル</param>
+        private void SaveChartImage(string sFile)
+        {
+            int iHeight = dgPltFileList.ColumnHeadersHeight + dgPltFileList.Rows.GetRowsHeight(DataGridViewElementStates.Visible) + 2;
+            Bitmap bmpList = new Bitmap(dgPltFileList.Width, Math.Min(iHeight, dgPltFileList.Height));
+            dgPltFileList.DrawToBitmap(bmpList, new Rectangle(0, 0, bmpList.Width, bmpList.Height));
+            _cOutput.SaveControlImage(chtMain, bmpList, 1, sFile);
+        }
+
+        /// <summary>
+        /// 保存先ファイルを選ぶ（表示ファイルがないときはメッセージ）
+        /// </summary>
+        /// <param name="sFilter">ファイルの種類</param>
+        /// <returns>ファイル名（選ばなかったときはnull）</returns>
+        private string GetSaveFileName(string sFilter)
+        {
+            if (!CheckDataCount())
+            {
+                clsCommonUtil.showMsg(MSG_NO_DATA);
+                return null;
+            }
+            using (SaveFileDialog dlg = new SaveFileDialog())
+            {
+                dlg.Filter = sFilter;
+                return (dlg.ShowDialog(this) == DialogResult.OK) ? dlg.FileName : null;
+            }
+        }
+
+        /// <summary>
+        /// 表示しているファイルと解析結果を出力データにまとめる
+        /// </summary>
+        /// <param name="sCollectFile">集約ファイル名</param>
+        private clsAnaOutput GetOutputData(string sCollectFile)
+        {
+            clsAnaOutput cOutData = new clsAnaOutput();
+            cOutData.sCollectFile = sCollectFile;
+            for (int i = 0; i < m_arrAnalysisList.Count; i++)
+            {
+                if (!m_arrAnalysisList[i].bEnable) continue;
+
+                cOutData.arrList.Add(m_arrAnalysisList[i]);
+                if (i < m_arrAnaGuiResult.Count)
+                {
+                    cOutData.arrResult.Add(m_arrAnaGuiResult[i]);
+                }
+            }
+            return cOutData;
         }
 
         #endregion 操作
