@@ -40,6 +40,20 @@ namespace SAngler
             this.btnOutput = new Button();
             this.btnOutputGui = new Button();
             this.btnSaveImage = new Button();
+            this.lblScaleX = new Label();
+            this.txtXMin = new TextBox();
+            this.txtXMax = new TextBox();
+            this.lblScaleY = new Label();
+            this.txtYMin = new TextBox();
+            this.txtYMax = new TextBox();
+            this.btnScaleApply = new Button();
+            this.btnScaleReset = new Button();
+            this.chkDoubleLog = new CheckBox();
+            this.rdoLine = new RadioButton();
+            this.rdoPoint = new RadioButton();
+            this.chkMark = new CheckBox();
+            this.btnShowRight = new Button();
+            this.ttpMain = new ToolTip(this.components);
             this.cmbAutorg = new ComboBox();
             this.pnlRight = new Panel();
             this.dgPltFileList = new DataGridView();
@@ -61,6 +75,7 @@ namespace SAngler
             //
             this.chtMain.Dock = DockStyle.Fill;
             this.chtMain.ChartAreas.Add(new ChartArea());
+            this.chtMain.MouseMove += new MouseEventHandler(this.chtMain_MouseMove);
             //
             // pnlTool
             //
@@ -89,7 +104,31 @@ namespace SAngler
             this.btnSaveImage.Text = "Save image...";
             this.btnSaveImage.AutoSize = true;
             this.btnSaveImage.Click += new System.EventHandler(this.btnSaveImage_Click);
-            this.pnlTool.Controls.AddRange(new Control[] { this.btnOpen, this.lblAutorg, this.cmbAutorg, this.btnAnalysis, this.btnOutput, this.btnOutputGui, this.btnSaveImage });
+            this.lblScaleX.Text = "X:";
+            this.lblScaleY.Text = "Y:";
+            this.lblScaleX.AutoSize = this.lblScaleY.AutoSize = true;
+            this.lblScaleX.Margin = this.lblScaleY.Margin = new Padding(8, 8, 0, 0);
+            this.txtXMin.Width = this.txtXMax.Width = this.txtYMin.Width = this.txtYMax.Width = 80;
+            this.btnScaleApply.Text = "Apply";
+            this.btnScaleApply.Click += new System.EventHandler(this.btnScaleApply_Click);
+            this.btnScaleReset.Text = "Reset";
+            this.btnScaleReset.Click += new System.EventHandler(this.btnScaleReset_Click);
+            this.chkDoubleLog.Text = "Double log";
+            this.chkDoubleLog.CheckedChanged += new System.EventHandler(this.chkDoubleLog_CheckedChanged);
+            this.rdoLine.Text = "Line";
+            this.rdoLine.Checked = true;
+            this.rdoPoint.Text = "Points";
+            this.rdoLine.Width = this.rdoPoint.Width = 60;
+            this.rdoPoint.CheckedChanged += new System.EventHandler(this.rdoPoint_CheckedChanged);
+            this.chkMark.Text = "Marker";
+            this.chkMark.Width = 70;
+            this.chkMark.CheckedChanged += new System.EventHandler(this.chkMark_CheckedChanged);
+            this.btnShowRight.Text = "Information";
+            this.btnShowRight.AutoSize = true;
+            this.btnShowRight.Click += new System.EventHandler(this.btnShowRight_Click);
+            this.pnlTool.Controls.AddRange(new Control[] { this.btnOpen, this.lblAutorg, this.cmbAutorg, this.btnAnalysis, this.btnOutput, this.btnOutputGui, this.btnSaveImage,
+                this.lblScaleX, this.txtXMin, this.txtXMax, this.lblScaleY, this.txtYMin, this.txtYMax, this.btnScaleApply, this.btnScaleReset,
+                this.chkDoubleLog, this.rdoLine, this.rdoPoint, this.chkMark, this.btnShowRight });
             //
             // pnlRight
             //
@@ -103,7 +142,7 @@ namespace SAngler
             this.dgPltFileList.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = "Show", Width = 45 });
             this.dgPltFileList.Columns.Add(new DataGridViewImageColumn { HeaderText = "Color", Width = 45, ReadOnly = true });
             this.dgPltFileList.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "File", ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
-            this.dgPltFileList.CurrentCellDirtyStateChanged += new System.EventHandler(this.dgPltFileList_CurrentCellDirtyStateChanged);
+            this.dgPltFileList.CellContentClick += new DataGridViewCellEventHandler(this.dgPltFileList_CellContentClick);
             this.dgPltFileList.CellValueChanged += new DataGridViewCellEventHandler(this.dgPltFileList_CellValueChanged);
             this.grpPoint.Dock = DockStyle.Bottom;
             this.grpPoint.Height = 80;
@@ -170,6 +209,20 @@ namespace SAngler
         private Button btnOutput;
         private Button btnOutputGui;
         private Button btnSaveImage;
+        private Label lblScaleX;
+        private TextBox txtXMin;
+        private TextBox txtXMax;
+        private Label lblScaleY;
+        private TextBox txtYMin;
+        private TextBox txtYMax;
+        private Button btnScaleApply;
+        private Button btnScaleReset;
+        private CheckBox chkDoubleLog;
+        private RadioButton rdoLine;
+        private RadioButton rdoPoint;
+        private CheckBox chkMark;
+        private Button btnShowRight;
+        private ToolTip ttpMain;
         private Panel pnlRight;
         private DataGridView dgPltFileList;
         private GroupBox grpPoint;

@@ -151,6 +151,8 @@ namespace SAngler
             pnlGuiResult_SetDataAll(0);
             lblAutorg.Visible = cmbAutorg.Visible = btnOutputGui.Visible = bGuinier;
             btnAnalysis.Visible = emMode.Equals(emAnaPltMode.Guinier);
+            chkDoubleLog.Visible = emMode.Equals(emAnaPltMode.Log);
+            ttpMain.SetToolTip(btnShowRight, GetMsgOnttpBtn());
             Text = emMode + " plot";
             SetStatusDone();
 
@@ -211,6 +213,7 @@ namespace SAngler
                 DrawGuinierLine();
                 chtMain.Invalidate();
             }
+            SetScaleBox();
         }
 
         /// <summary>
@@ -411,11 +414,11 @@ namespace SAngler
         /// <summary>
         /// チェックボックスの変更をすぐに確定する
         /// </summary>
-        private void dgPltFileList_CurrentCellDirtyStateChanged(object sender, EventArgs e)
+        private void dgPltFileList_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (dgPltFileList.IsCurrentCellDirty)
+            if (e.ColumnIndex == 0)
             {
-                dgPltFileList.CommitEdit(DataGridViewDataErrorContexts.Commit);
+                dgPltFileList.EndEdit();
             }
         }
 
@@ -489,7 +492,96 @@ namespace SAngler
             chtMain.Invalidate();
         }
 
+        /// <summary>
+        /// 表示範囲の入力欄に今の表示範囲を表示する
+        /// </summary>
+        private void SetScaleBox()
+        {
+            txtXMin.Text = PLT_SHOW_VAL_MIN.X.ToString();
+            txtXMax.Text = PLT_SHOW_VAL_MAX.X.ToString();
+            txtYMin.Text = PLT_SHOW_VAL_MIN.Y.ToString();
+            txtYMax.Text = PLT_SHOW_VAL_MAX.Y.ToString();
+        }
+
+        /// <summary>
+        /// 入力した表示範囲で表示する
+        /// </summary>
+        private void btnScaleApply_Click(object sender, EventArgs e)
+        {
+            float fXMin, fXMax, fYMin, fYMax;
+            if (!float.TryParse(txtXMin.Text, out fXMin) || !float.TryParse(txtXMax.Text, out fXMax)
+                || !float.TryParse(txtYMin.Text, out fYMin) || !float.TryParse(txtYMax.Text, out fYMax))
+            {
+                clsCommonUtil.showMsg("Scale area: Please enter numbers.");
+                return;
+            }
+
+            PLT_SHOW_VAL_MIN = new PointF(fXMin, fYMin);
+            PLT_SHOW_VAL_MAX = new PointF(fXMax, fYMax);
+            DrawScaleArea();
+            chtMain.Invalidate();
+            SetScaleBox();
+        }
+
+        /// <summary>
+        /// 表示範囲を全データ範囲に戻す
+        /// </summary>
+        private void btnScaleReset_Click(object sender, EventArgs e)
+        {
+            DrawScaleArea(true);
+            SetScaleBox();
+        }
+
         #endregion 表示範囲
+
+        #region 表示切替
+
+        /// <summary>
+        /// 両対数表示の切替（Logのみ）
+        /// </summary>
+        private void chkDoubleLog_CheckedChanged(object sender, EventArgs e)
+        {
+            m_bDoubleLog = chkDoubleLog.Checked;
+            RedrawPlot();
+        }
+
+        /// <summary>
+        /// 線・点表示の切替
+        /// </summary>
+        private void rdoPoint_CheckedChanged(object sender, EventArgs e)
+        {
+            m_emPltType = rdoPoint.Checked ? SeriesChartType.Point : SeriesChartType.Line;
+            RedrawPlot();
+        }
+
+        /// <summary>
+        /// マーカー表示の切替
+        /// </summary>
+        private void chkMark_CheckedChanged(object sender, EventArgs e)
+        {
+            m_bPltMark = chkMark.Checked;
+            RedrawPlot();
+        }
+
+        /// <summary>
+        /// マウス位置の点情報を表示する
+        /// </summary>
+        private void chtMain_MouseMove(object sender, MouseEventArgs e)
+        {
+            GetChtPointData(e.X, e.Y);
+        }
+
+        /// <summary>
+        /// 右側の情報表示の切替
+        /// </summary>
+        private void btnShowRight_Click(object sender, EventArgs e)
+        {
+            m_bShowRight = !m_bShowRight;
+            pnlRight.Visible = m_bShowRight;
+            ttpMain.SetToolTip(btnShowRight, GetMsgOnttpBtn());
+        }
+
+        #endregion 表示切替
 
         #region 状態表示
 

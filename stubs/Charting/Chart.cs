@@ -253,6 +253,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
             double xMin, xMax, yMin, yMax;
             GetRange(area.AxisX, true, out xMin, out xMax);
             GetRange(area.AxisY, false, out yMin, out yMax);
+            // Labels at the very ends are kept though the limits may have lost digits as floats
+            double xEps = (xMax - xMin) * 1e-6, yEps = (yMax - yMin) * 1e-6;
 
             using (Pen penGrid = new Pen(Color.Gainsboro))
             using (StringFormat sfCenter = new StringFormat { Alignment = StringAlignment.Center })
@@ -267,12 +269,12 @@ namespace System.Windows.Forms.DataVisualization.Charting
                 foreach (CustomLabel lbl in area.AxisX.CustomLabels)
                 {
                     double pos = (lbl.FromPosition + lbl.ToPosition) / 2;
-                    if (pos >= xMin && pos <= xMax) g.DrawString(lbl.Text, Font, Brushes.Black, map(pos, yMin).Value.X, rc.Bottom + 3, sfCenter);
+                    if (pos >= xMin - xEps && pos <= xMax + xEps) g.DrawString(lbl.Text, Font, Brushes.Black, map(pos, yMin).Value.X, rc.Bottom + 3, sfCenter);
                 }
                 foreach (CustomLabel lbl in area.AxisY.CustomLabels)
                 {
                     double pos = (lbl.FromPosition + lbl.ToPosition) / 2;
-                    if (pos >= yMin && pos <= yMax) g.DrawString(lbl.Text, Font, Brushes.Black, rc.Left - 3, map(xMin, pos).Value.Y, sfRight);
+                    if (pos >= yMin - yEps && pos <= yMax + yEps) g.DrawString(lbl.Text, Font, Brushes.Black, rc.Left - 3, map(xMin, pos).Value.Y, sfRight);
                 }
 
                 // Titles
