@@ -52,6 +52,9 @@ namespace Program.Tests
                 Assert.Contains("0.10", cht.ChartAreas[0].AxisX.CustomLabels.Select(l => l.Text));
                 Assert.Contains("2", cht.ChartAreas[0].AxisY.CustomLabels.Select(l => l.Text));
 
+                string[] log = File.ReadAllLines(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "AddFile.log"));
+                Assert.Contains(log, l => l.EndsWith("\tLog\t" + files[2]));
+
                 ListBox lst = Win.Get<ListBox>(m_fmMain, "lstAnaPlt");
                 Assert.Equal("Log: a.dat, b.dat, c.dat", lst.Items[0]);
                 fm.Close();
