@@ -33,6 +33,11 @@ namespace SAngler
         private const int GUI_RESULT_ROW_HEIGHT = 16;
 
         /// <summary>
+        /// ギニエ解析結果1行の書式（見出しと各ファイル）
+        /// </summary>
+        private const string GUI_RESULT_FORMAT = "{0,-24} {1,-18} {2,-24} {3,-23} {4,-11} {5,-7} {6}";
+
+        /// <summary>
         /// 表示ファイルがないときのメッセージ
         /// </summary>
         private const string MSG_NO_DATA = "No file is shown.";
@@ -452,7 +457,7 @@ namespace SAngler
         #region 表示範囲
 
         /// <summary>
-        /// 全データの範囲を取得する（X:全ファイルのX位置、Y:表示ファイルのプロット値）
+        /// 全データの範囲を取得する（X:全ファイルのX位置、Y:表示中の系列のプロット値）
         /// </summary>
         private void GetDataMinMax(emAnaPltMode emCls, ref double retXMin, ref double retXMax, ref double retYMin, ref double retYMax)
         {
@@ -464,10 +469,10 @@ namespace SAngler
 
             double dYMin = double.PositiveInfinity;
             double dYMax = double.NegativeInfinity;
-            for (int i = 0; i < m_arrAnalysisList.Count; i++)
+            // DrawPlot has just added the enabled files' series from GetSeriesData
+            foreach (Series cSeries in chtMain.Series)
             {
-                if (!m_arrAnalysisList[i].bEnable) continue;
-                foreach (DataPoint pt in GetSeriesData(i, emCls, m_emPltType, m_bPltMark).Points)
+                foreach (DataPoint pt in cSeries.Points)
                 {
                     if (!clsCommonUtil.checkDoubleValueEnable(pt.YValues[0])) continue;
                     dYMin = Math.Min(dYMin, pt.YValues[0]);
@@ -667,12 +672,12 @@ namespace SAngler
             }
 
             List<string> arrRow = new List<string>();
-            arrRow.Add(string.Format("{0,-24} {1,-18} {2,-24} {3,-23} {4,-11} {5,-7} {6}",
+            arrRow.Add(string.Format(GUI_RESULT_FORMAT,
                 "File", "Rg (dRg)", "I0 (dI0)", "Q range", "QRg limits", "Quality", "Aggregated"));
             for (int i = iFirst; i < m_arrAnaGuiResult.Count && arrRow.Count <= GetGuiResultRows(); i++)
             {
                 clsAnaGuiResult cRes = m_arrAnaGuiResult[i];
-                arrRow.Add(string.Format("{0,-24} {1,-18} {2,-24} {3,-23} {4,-11} {5,-7} {6}",
+                arrRow.Add(string.Format(GUI_RESULT_FORMAT,
                     Path.GetFileName(cRes.FileName.Length > 0 ? cRes.FileName : m_arrAnalysisList[i].sFileName),
                     GetGuiValue(cRes.Rg, cRes.DRg, _cOutput.DigitRg),
                     GetGuiValue(cRes.I0, cRes.DI0, _cOutput.DigitI0),
@@ -798,6 +803,7 @@ namespace SAngler
             }
 
             string[] arrVal = arrOut[1].Split(',');
+            if (arrVal.Length < 8) return false;
             double[] dVal = new double[arrVal.Length];
             for (int i = 0; i < arrVal.Length; i++)
             {
@@ -806,7 +812,7 @@ namespace SAngler
             List<clsAnalysisPoint> arrData = cAna.cOrgData.arrData;
             int iFirst = (int)dVal[4] - 1;
             int iLast = (int)dVal[5] - 1;
-            if (arrVal.Length < 8 || iFirst < 0 || iLast >= arrData.Count || iFirst > iLast) return false;
+            if (iFirst < 0 || iLast >= arrData.Count || iFirst > iLast) return false;
 
             retResult.emAutorg = emAutorg;
             retResult.AutorgVersion = arrOut[0].Trim();

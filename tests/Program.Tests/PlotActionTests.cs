@@ -16,7 +16,7 @@ namespace Program.Tests
         private readonly fmMain m_fmMain = new fmMain();
 
         /// <summary>A Guinier window with files of Rg 20, 30 and 40, analysed.</summary>
-        private fmAnaPlt AnalysedGuinier(MsgCloser msg)
+        private fmAnaPlt AnalysedGuinier()
         {
             fmAnaPlt fm = m_fmMain.OpenAnaPlt(emAnaPltMode.Guinier);
             string[] files = new[] { 20, 30, 40 }.Select(rg => TestData.WriteGuinier(m_sDir, "rg" + rg + ".dat", rg)).ToArray();
@@ -30,7 +30,7 @@ namespace Program.Tests
         {
             using (var msg = new MsgCloser())
             {
-                fmAnaPlt fm = AnalysedGuinier(msg);
+                fmAnaPlt fm = AnalysedGuinier();
                 Assert.Equal("", msg.All);
                 var results = Win.Get<List<clsAnaGuiResult>>(fm, "m_arrAnaGuiResult");
                 Assert.Equal(new[] { 20.0, 30.0, 40.0 }, results.Select(r => Math.Round(r.Rg)));
@@ -61,7 +61,7 @@ namespace Program.Tests
         {
             using (var msg = new MsgCloser())
             {
-                fmAnaPlt fm = AnalysedGuinier(msg);
+                fmAnaPlt fm = AnalysedGuinier();
                 string outDir = Path.Combine(m_sDir, "out");
                 Win.Call(fm, "OutputAnalysisData", Path.Combine(outDir, "all.txt"));
                 Assert.Equal("", msg.All);
@@ -81,7 +81,7 @@ namespace Program.Tests
         {
             using (var msg = new MsgCloser())
             {
-                fmAnaPlt fm = AnalysedGuinier(msg);
+                fmAnaPlt fm = AnalysedGuinier();
                 Win.Call(fm, "OutputGuinierResult", Path.Combine(m_sDir, "gui.txt"));
                 Assert.Equal("", msg.All);
 
@@ -99,7 +99,7 @@ namespace Program.Tests
         {
             using (var msg = new MsgCloser())
             {
-                fmAnaPlt fm = AnalysedGuinier(msg);
+                fmAnaPlt fm = AnalysedGuinier();
                 string png = Path.Combine(m_sDir, "chart.png");
                 Win.Call(fm, "SaveChartImage", png);
 
