@@ -25,7 +25,7 @@ namespace SAngler
         /// <param name="emMode">プロットモード</param>
         /// <param name="retInfo">ファイル情報（読込データを置き換える）</param>
         /// <param name="retResult">ギニエ解析結果（そのまま）</param>
-        /// <param name="retErr">エラー内容</param>
+        /// <param name="retErr">エラー内容（データ0件の場合はその旨を追加する）</param>
         /// <returns>true:読込成功（データ0件を含む） false:読込失敗</returns>
         public static bool LoadDatLnAnalysisToSAngler(
             string sFile,
@@ -72,6 +72,12 @@ namespace SAngler
                 {
                     arrData.Add(new clsAnalysisPoint(arrVal[0], arrVal[1], arrVal[2]));
                 }
+            }
+
+            if (arrData.Count == 0)
+            {
+                retErr += " - No data.\r\n";
+                retErr += "  [" + sFile + "]\r\n";
             }
 
             retInfo.cOrgData.arrData = arrData;

@@ -457,14 +457,16 @@ namespace SAngler
         #region 表示範囲
 
         /// <summary>
-        /// 全データの範囲を取得する（X:全ファイルのX位置、Y:表示中の系列のプロット値）
+        /// 全データの範囲を取得する（X:全ファイルの有効なX位置、Y:表示中の系列のプロット値）
         /// </summary>
         private void GetDataMinMax(emAnaPltMode emCls, ref double retXMin, ref double retXMax, ref double retYMin, ref double retYMax)
         {
-            if (m_arrDataRange.Length > 0)
+            // N-Kratky positions of a file whose analysis failed are NaN
+            double[] arrFinite = Array.FindAll(m_arrDataRange, clsCommonUtil.checkDoubleValueEnable);
+            if (arrFinite.Length > 0)
             {
-                retXMin = m_arrDataRange[0];
-                retXMax = m_arrDataRange[m_arrDataRange.Length - 1];
+                retXMin = arrFinite[0];
+                retXMax = arrFinite[arrFinite.Length - 1];
             }
 
             double dYMin = double.PositiveInfinity;

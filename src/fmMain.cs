@@ -44,6 +44,7 @@ namespace SAngler
         {
             _cConfPrc = new clsConfigProcess();
             InitializeComponent();
+            FormClosing += fmMain_FormClosing;
         }
 
         /// <summary>
@@ -98,6 +99,17 @@ namespace SAngler
                 lstAnaPlt.Items.Add(cInfo.emClass.ToString().Replace("_", "-") + ": " + string.Join(", ", cInfo.arrFile.Select(Path.GetFileName)));
             }
             lstAnaPlt.EndUpdate();
+        }
+
+        /// <summary>
+        /// 終了時、開いているプロット画面を先に閉じる（Monoは残った画面を画面接続の終了後に破棄する）
+        /// </summary>
+        private void fmMain_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            foreach (fmAnaPlt fmPlt in Application.OpenForms.OfType<fmAnaPlt>().ToList())
+            {
+                fmPlt.Close();
+            }
         }
 
         #endregion プロット画面

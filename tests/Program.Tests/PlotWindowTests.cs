@@ -59,6 +59,12 @@ namespace Program.Tests
                 Assert.Equal("Log: a.dat, b.dat, c.dat", lst.Items[0]);
                 fm.Close();
                 Assert.Empty(lst.Items);
+
+                // Closing the main window closes the plot windows still open
+                m_fmMain.Show();
+                fmAnaPlt fmOpen = Open(emAnaPltMode.Log, files[0]);
+                m_fmMain.Close();
+                Assert.True(fmOpen.IsDisposed);
             }
         }
 
@@ -84,10 +90,25 @@ namespace Program.Tests
             Assert.Equal(i * q * q * res.Rg * res.Rg / res.I0, pt.YValues[0], 6);
             Assert.Equal("QRg", Chart(nkr).ChartAreas[0].AxisX.Title);
             Assert.Equal("I / I0 * (QRg)^2", Chart(nkr).ChartAreas[0].AxisY.Title);
+
+            // A file whose analysis fails (3 points) draws nothing, shows "-" and keeps the X axis
+            string bad = Path.Combine(m_sDir, "bad.dat");
+            File.WriteAllText(bad, "0.01\t5\t1\n0.02\t4\t1\n0.03\t3\t1\n");
+            using (var msg = new MsgCloser())
+            {
+                Win.Call(nkr, "LoadDatFiles", new object[] { new[] { bad } });
+            }
+            Axis x = Chart(nkr).ChartAreas[0].AxisX;
+            Assert.InRange(x.Minimum, 0, 0.1);
+            Assert.InRange(x.Maximum, 3.5, 4);
+            Assert.NotEmpty(x.CustomLabels);
+            Assert.DoesNotContain(Chart(nkr).Series[1].Points, p => !double.IsNaN(p.XValue));
+            string row = Win.Get<Panel>(nkr, "pnlGuiResult").Controls.Cast<Control>().Select(c => c.Text).Single(t => t.Contains("bad.dat"));
+            Assert.Contains(" - ", row);
         }
 
         [Fact]
-        public void Load_RefusesNonDat_StopsAtMaxPlot_AndReplacesAReloadedFile()
+        public void Load_RefusesNonDatAndDataless_StopsAtMaxPlot_AndReplacesAReloadedFile()
         {
             string txt = Path.Combine(m_sDir, "x.txt");
             File.WriteAllText(txt, "0.1\t1\t1\n");
@@ -97,6 +118,13 @@ namespace Program.Tests
                 fmAnaPlt fm = Open(emAnaPltMode.Log, txt);
                 Assert.Contains("Not a dat file", msg.All);
                 Assert.Empty(Chart(fm).Series);
+
+                // A .dat file without data lines is named; a good file chosen with it still loads
+                string empty = Path.Combine(m_sDir, "e.dat");
+                File.WriteAllText(empty, "# header only\n");
+                Win.Call(fm, "LoadDatFiles", new object[] { new[] { empty, files[0] } });
+                Assert.Contains(" - No data.\r\n  [" + empty + "]", msg.All);
+                Assert.Single(Chart(fm).Series);
 
                 msg.Messages.Clear();
                 Win.Call(fm, "LoadDatFiles", new object[] { files });
