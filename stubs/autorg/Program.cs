@@ -71,7 +71,8 @@ namespace AutorgStandIn
 
         /// <summary>
         /// Weighted least squares of ln I against Q^2 over every run of consecutive points with
-        /// I > 0; the longest valid run wins (ties: the smaller reduced chi-square).
+        /// I > 0; the valid run that starts at the lowest Q wins, and from that start the longest
+        /// (ties: the smaller reduced chi-square).
         /// </summary>
         /// <returns>The result line, or null when no run is valid.</returns>
         private static string Fit(List<double[]> arrPoint)
@@ -119,6 +120,7 @@ namespace AutorgStandIn
                         dR2 = (ssTot > 0) ? Math.Max(0, Math.Min(1, 1 - chi / ssTot)) : 1;
                     }
                 }
+                if (iBestFirst >= 0) break;
             }
             if (iBestFirst < 0) return null;
 
