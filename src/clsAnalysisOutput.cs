@@ -341,9 +341,9 @@ namespace SAngler
                 strFile = clsCommonUtil.chkPathEnd(sPath);
 
                 strFile += clsCommonUtil.getFileNameWithoutExtension(cData.sCollectFile);
-                // The collect file uses the collect name with no plot suffix, so a later export to
-                // the same folder overwrites it.
-                strFile += SAVE_FILE_EXTENSION[(int)emSAnalysisFileOutputMode.analysislog];
+                // The Guinier suffix keeps this file apart from the collect analysis file, which
+                // takes the collect name with no suffix.
+                strFile += GetFileClass(emAnaPltMode.Guinier) + SAVE_FILE_EXTENSION[(int)emSAnalysisFileOutputMode.analysislog];
 
                 // 出力フォルダが存在ない場合は新規作成
                 if (!clsCommonUtil.chkDirExists(sPath))
@@ -1363,17 +1363,22 @@ namespace SAngler
                 g.DrawImage(bmp, 0, iPosY, iControlSizeX, iControlSizeY);
             }
 
-            // 画像を保存する
-            bmpTotal.Save(file, imgFormat);
-
-            // メモリ解放
-            bmp.Dispose();
-            bmpTotal.Dispose();
-            bmp = null;
-            bmpTotal = null;
-            // The caller's info bitmap is disposed here and must not be used after this call.
-            if (bmpInfo != null) { bmpInfo.Dispose();
-                bmpInfo = null;
+            try
+            {
+                // 画像を保存する
+                bmpTotal.Save(file, imgFormat);
+            }
+            finally
+            {
+                // メモリ解放
+                bmp.Dispose();
+                bmpTotal.Dispose();
+                bmp = null;
+                bmpTotal = null;
+                // The caller's info bitmap is disposed here and must not be used after this call.
+                if (bmpInfo != null) { bmpInfo.Dispose();
+                    bmpInfo = null;
+                }
             }
         }
 

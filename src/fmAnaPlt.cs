@@ -357,7 +357,15 @@ namespace SAngler
             int iHeight = dgPltFileList.ColumnHeadersHeight + dgPltFileList.Rows.GetRowsHeight(DataGridViewElementStates.Visible) + 2;
             Bitmap bmpList = new Bitmap(dgPltFileList.Width, Math.Min(iHeight, dgPltFileList.Height));
             dgPltFileList.DrawToBitmap(bmpList, new Rectangle(0, 0, bmpList.Width, bmpList.Height));
-            _cOutput.SaveControlImage(chtMain, bmpList, 1, sFile);
+            try
+            {
+                _cOutput.SaveControlImage(chtMain, bmpList, 1, sFile);
+            }
+            catch (Exception ex)
+            {
+                // 保存できないとき（書けない場所など）は理由を表示する
+                clsCommonUtil.showMsg(ex.Message);
+            }
         }
 
         /// <summary>

@@ -312,10 +312,9 @@ namespace SAngler
                         string guiLineLegend = clsCommonUtil.getFilePathWithoutExtension(m_arrAnaGuiResult[i].FileName);
 
                         int idx = 0;
-                        // Backslashes in the path are doubled so they are literal in the regex;
-                        // other regex characters in a file name, such as dots or brackets, are
-                        // still read as patterns.
-                        string sChkParam = guiLineLegend.Replace("\\", "\\\\") + ".*";
+                        // The path is escaped so every character of the file name, such as
+                        // backslashes, dots or brackets, is literal in the regex.
+                        string sChkParam = Regex.Escape(guiLineLegend) + ".*";
 
                         for (int j = 0; j < chtMain.Series.Count; j++)
                         {
@@ -481,11 +480,12 @@ namespace SAngler
 
                         break;
                     case emAnaPltMode.N_Kratky:
-                        // N-Kratky scales each point by the same-index Rg and divides by I0, so an
-                        // I0 of zero yields infinite values that are still added.
+                        // N-Kratky scales each point by the same-index Rg and divides by I0; a
+                        // failed fit or an I0 of zero gives non-finite values, which are dropped.
                         dX = m_arrAnalysisList[idx].cShowData.arrData[i].dFirst * m_arrAnaGuiResult[idx].Rg;
                         dY = m_arrAnalysisList[idx].cShowData.arrData[i].dIQ2 * Math.Pow(m_arrAnaGuiResult[idx].Rg, 2);
                         dY = dY / m_arrAnaGuiResult[idx].I0;
+                        if (!clsCommonUtil.checkDoubleValueEnable(dX) || !clsCommonUtil.checkDoubleValueEnable(dY)) continue;
                         advSeries.Points.AddXY(dX, dY);
                         break;
                 }
@@ -597,6 +597,7 @@ namespace SAngler
         private void EntryAnaFileList(string[] arrFile)
         {
             String strErr = "";
+            String strErrNotDat = "";
             bool bUpdatePlt = false;
             int count = 0;
 
@@ -626,7 +627,7 @@ namespace SAngler
                 }
 
                 // Cleared per file so only the last file's error survives the loop into the final
-                // summary message.
+                // summary message; a refused non-dat file's message is kept in strErrNotDat.
                 strErr = "";
 
                 //File check
@@ -768,6 +769,11 @@ namespace SAngler
                         clsCommonUtil.showMsg(strErr);
                     }
                 }
+                else
+                {
+                    strErrNotDat += strErr;
+                    strErr = "";
+                }
 
                 count++;
                 tsProgress_Update(count);
@@ -781,6 +787,7 @@ namespace SAngler
 
             SetStatusDone();
 
+            strErr = strErrNotDat + strErr;
             if (strErr.Length > 0)
             {
                 strErr = "File load was failed.\r\n\r\n" + strErr;

@@ -85,8 +85,11 @@ namespace Program.Tests
             data.arrList.Add(a);
             data.arrResult.Add(Result("00"));
 
+            // The collect analysis file of the same name is kept
+            Assert.True(m_cOutput.OutputCollectAnalysisData(m_sDir, emStdState.None, data), m_cOutput.ErrMsg);
             Assert.True(m_cOutput.OutputCollectGuinierResult(m_sDir, data), m_cOutput.ErrMsg);
-            string[] lines = File.ReadAllLines(Path.Combine(m_sDir, "gui.txt"));
+            Assert.Contains("# Type: Analysis Log", File.ReadAllLines(Path.Combine(m_sDir, "gui.txt")));
+            string[] lines = File.ReadAllLines(Path.Combine(m_sDir, "gui_gui.txt"));
             Assert.Contains("# 001\t" + a.sFileName, lines);
             Assert.Contains("# Number of DATA: 1", lines);
             Assert.Equal("001\t0.00000400\t0.00100000\t\t\t\t\t\t30.00\t1.00E-1\t1000.00000\t2.00E+0\t\t\t0.99\t0", lines.Last());

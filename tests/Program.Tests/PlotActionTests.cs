@@ -53,6 +53,11 @@ namespace Program.Tests
                 Assert.Contains("rg30.dat", msg.All);
                 Assert.False(results[1].LineEnable);
                 Assert.Equal(5, cht.Series.Count);
+
+                // A file name with a regex character such as "(" gets its line
+                Win.Call(fm, "LoadDatFiles", new object[] { new[] { TestData.WriteGuinier(m_sDir, "s(1.dat", 25) } });
+                Win.Call(fm, "btnAnalysis_Click", null, EventArgs.Empty);
+                Assert.Contains(cht.Series, s => s.Name == Path.Combine(m_sDir, "s(1_GuiLine"));
             }
         }
 
@@ -82,10 +87,10 @@ namespace Program.Tests
             using (var msg = new MsgCloser())
             {
                 fmAnaPlt fm = AnalysedGuinier();
-                Win.Call(fm, "OutputGuinierResult", Path.Combine(m_sDir, "gui.txt"));
+                Win.Call(fm, "OutputGuinierResult", Path.Combine(m_sDir, "result.txt"));
                 Assert.Equal("", msg.All);
 
-                string[] lines = File.ReadAllLines(Path.Combine(m_sDir, "gui.txt"));
+                string[] lines = File.ReadAllLines(Path.Combine(m_sDir, "result_gui.txt"));
                 Assert.Contains("# Number of DATA: 3", lines);
                 Assert.StartsWith("003\t", lines.Last());
                 string[] res = File.ReadAllLines(Path.Combine(m_sDir, "rg40_res.txt"));
@@ -114,6 +119,10 @@ namespace Program.Tests
                             bRed = bmp.GetPixel(x, y).R > 200 && bmp.GetPixel(x, y).G < 60;
                     Assert.True(bRed);
                 }
+
+                // A place that can't be written gives a message
+                Win.Call(fm, "SaveChartImage", m_sDir);
+                Assert.NotEmpty(msg.Messages);
             }
         }
 

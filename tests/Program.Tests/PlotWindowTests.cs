@@ -102,7 +102,7 @@ namespace Program.Tests
             Assert.InRange(x.Minimum, 0, 0.1);
             Assert.InRange(x.Maximum, 3.5, 4);
             Assert.NotEmpty(x.CustomLabels);
-            Assert.DoesNotContain(Chart(nkr).Series[1].Points, p => !double.IsNaN(p.XValue));
+            Assert.Empty(Chart(nkr).Series[1].Points);
             string row = Win.Get<Panel>(nkr, "pnlGuiResult").Controls.Cast<Control>().Select(c => c.Text).Single(t => t.Contains("bad.dat"));
             Assert.Contains(" - ", row);
         }
