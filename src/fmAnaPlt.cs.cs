@@ -258,28 +258,26 @@ namespace SAngler
                     }
                 }
 
-                double dMin = 0;
+                double dXMin = 0;
                 double dXMax = 0;
-                double dMax = 0;
+                double dYMin = 0;
                 double dYMax = 0;
-                // Despite the names, dMax is the Y minimum and dXMax / dYMax the X and Y maxima,
-                // given as named to GetDataMinMax.
-                GetDataMinMax(m_cAnaFrmData.emClass, ref dMin, ref dXMax, ref dMax, ref dYMax);
+                GetDataMinMax(m_cAnaFrmData.emClass, ref dXMin, ref dXMax, ref dYMin, ref dYMax);
 
-                double dXMin = clsCommonUtil.getRoundNumeric(dMin, _cOutput.DigitRange, 2);
-                double dAllMax = clsCommonUtil.getRoundNumeric(dMax, _cOutput.DigitRange, 2);
+                double dAllXMin = clsCommonUtil.getRoundNumeric(dXMin, _cOutput.DigitRange, 2);
+                double dAllYMin = clsCommonUtil.getRoundNumeric(dYMin, _cOutput.DigitRange, 2);
                 double dAllXMax = clsCommonUtil.getRoundNumeric(dXMax, _cOutput.DigitRange, 1);
                 double dAllYMax = clsCommonUtil.getRoundNumeric(dYMax, _cOutput.DigitRange, 1);
 
-                chtMain.ChartAreas[0].AxisX.Minimum = dXMin;
+                chtMain.ChartAreas[0].AxisX.Minimum = dAllXMin;
                 chtMain.ChartAreas[0].AxisX.Maximum = dAllXMax;
-                chtMain.ChartAreas[0].AxisY.Minimum = dAllMax;
+                chtMain.ChartAreas[0].AxisY.Minimum = dAllYMin;
                 chtMain.ChartAreas[0].AxisY.Maximum = dAllYMax;
 
                 chtMain.ChartAreas[0].AxisY.Crossing = chtMain.ChartAreas[0].AxisY.Minimum;
 
                 // The full-data limits are stored so zoom reset can return to them.
-                PLT_ALL_VAL_MIN = new PointF((float)dXMin, (float)dAllMax);
+                PLT_ALL_VAL_MIN = new PointF((float)dAllXMin, (float)dAllYMin);
                 PLT_ALL_VAL_MAX = new PointF((float)dAllXMax, (float)dAllYMax);
             }
             catch (System.Exception ex)
@@ -580,17 +578,17 @@ namespace SAngler
         private bool CheckEntryDat(string file, ref string retErr)
         {
             retErr = "";
-            bool iRet = true;
+            bool bRet = true;
 
             //File check
-            if (!clsCommonUtil.getFileExtension(file).Equals(FORM_MAIN.SAVE_FILE_EXTENSION[0]))
+            if (!clsCommonUtil.getFileExtension(file).Equals(FORM_MAIN.SAVE_FILE_EXTENSION[(int)emSAnalysisFileOutputMode.dat]))
             {
                 retErr += " - Not a dat file.\r\n";
                 retErr += "  [" + file + "]\r\n";
-                iRet = false;
+                bRet = false;
             }
 
-            return iRet;
+            return bRet;
         }
 
 
