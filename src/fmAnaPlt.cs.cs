@@ -136,15 +136,13 @@ namespace SAngler
 
             // The label format takes as many decimals as the interval needs, so an interval of
             // 0.01 prints two places.
-            var sFmt = clsCommonUtil.getFormatToString((int)Math.Abs(clsCommonUtil.getDecimalPlaceToValue(dInterval)));
+            var sFmt = clsCommonUtil.getFormatToString(Math.Abs(clsCommonUtil.getDecimalPlaceToValue(dInterval)));
 
             for (int i = 0; i <= iEnd - iStt; i++)
             {
                 double pos = dInterval * (i + iStt);
-                string s = "";
                 cLabel = new CustomLabel();
-                s = pos.ToString(sFmt);
-                cLabel.Text = s;
+                cLabel.Text = pos.ToString(sFmt);
                 // Each label spans half an interval on both sides of its tick so the chart centres
                 // the text on it.
                 cLabel.FromPosition = pos - (dInterval / 2.0);
@@ -170,15 +168,13 @@ namespace SAngler
             int iStt = (int)(min / dInterval);
             int iEnd = (int)(max / dInterval);
 
-            var sFmt = clsCommonUtil.getFormatToString((int)Math.Abs(clsCommonUtil.getDecimalPlaceToValue(dInterval)));
+            var sFmt = clsCommonUtil.getFormatToString(Math.Abs(clsCommonUtil.getDecimalPlaceToValue(dInterval)));
 
             for (int i = 0; i <= iEnd - iStt; i++)
             {
                 double pos = dInterval * (i + iStt);
-                string s = "";
                 cLabel = new CustomLabel();
-                s = pos.ToString(sFmt);
-                cLabel.Text = s;
+                cLabel.Text = pos.ToString(sFmt);
                 cLabel.FromPosition = pos - (dInterval / 2.0);
                 cLabel.ToPosition = pos + (dInterval / 2.0);
                 cLabel.RowIndex = 0;
@@ -334,9 +330,7 @@ namespace SAngler
                             Series advGuiSeries = new Series(guiLineLegend);
                             advGuiSeries.Points.AddXY(m_arrAnaGuiResult[i].LineFromPos.X, m_arrAnaGuiResult[i].LineFromPos.Y);
                             advGuiSeries.Points.AddXY(m_arrAnaGuiResult[i].LineToPos.X, m_arrAnaGuiResult[i].LineToPos.Y);
-                            Color sColor = Color.FromArgb(170, 0, 51);
-
-                            advGuiSeries.Color = sColor;
+                            advGuiSeries.Color = Color.FromArgb(170, 0, 51);
                             advGuiSeries.ChartType = SeriesChartType.Line;
                             advGuiSeries.BorderWidth = 2;
                             chtMain.Series.Add(advGuiSeries);
@@ -600,7 +594,6 @@ namespace SAngler
             int count = 0;
 
             List<String> adLogFile = new List<string>();
-            adLogFile.Clear();
 
             List<string> sortFiles = new List<string>();
             //first sort
@@ -822,7 +815,7 @@ namespace SAngler
                 dgPltFileList.CellValueChanged += new DataGridViewCellEventHandler(dgPltFileList_CellValueChanged);
 
                 //Log
-                List<string> sLines = new List<string>(); sLines.Clear();
+                List<string> sLines = new List<string>();
                 SetAddFileLog(adLogFile, ref sLines);
             }
         }
@@ -856,7 +849,6 @@ namespace SAngler
         {
             m_arrDataRange = null;
             List<double> arrList = new List<double>();
-            arrList.Clear();
 
             //Roop all file
             int iFileCnt = m_arrAnalysisList.Count;
@@ -893,7 +885,6 @@ namespace SAngler
                 }
             }
 
-            m_arrDataRange = new double[arrList.Count];
             m_arrDataRange = arrList.ToArray();
             // Sorted ascending, so the first and last elements are the smallest and largest
             // positions over all files.
@@ -987,10 +978,7 @@ namespace SAngler
 
         private Bitmap GetSampleBmp(int color)
         {
-            Color setCol = Color.Empty;
-            setCol = GetPlotColor(color);
-
-            Bitmap bmp = clsCommonUtil.getSampleBitmap(Color.White, setCol, 15, 10);
+            Bitmap bmp = clsCommonUtil.getSampleBitmap(Color.White, GetPlotColor(color), 15, 10);
             return bmp;
         }
 
