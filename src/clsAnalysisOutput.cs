@@ -225,10 +225,8 @@ namespace SAngler
                 m_File.WriteLine("# {0} Version: {1}",
                                 m_sApplication, m_sVersion);
                 m_File.WriteLine("# Type: Guinier Residual Error");
-                string strTemp = cData.emAutorg.ToString();
-                string strVer = cData.AutorgVersion;
                 m_File.WriteLine("# Guinier analysis: {0} {1}",
-                                strTemp, strVer);
+                                cData.emAutorg, cData.AutorgVersion);
                 m_File.WriteLine("# File: {0}",
                                 sFile);
 
@@ -367,9 +365,7 @@ namespace SAngler
                 m_File.WriteLine("# " + m_sApplication + " Version: " + m_sVersion);
                 m_File.WriteLine("# Type: Guinier Result");
                 //   -- Guinier解析情報
-                string strTemp = cData.arrResult[0].emAutorg.ToString();
-                string strVer = cData.arrResult[0].AutorgVersion;
-                m_File.WriteLine("# Guinier analysis: " + strTemp + " " + strVer);
+                m_File.WriteLine("# Guinier analysis: " + cData.arrResult[0].emAutorg + " " + cData.arrResult[0].AutorgVersion);
 
                 // ファイル群の取得
                 m_File.WriteLine("# No.\tFile");
@@ -462,10 +458,8 @@ namespace SAngler
             try
             {
                 string strLine = "";
-                string strFileName = "";
+                string strHeader = "";
                 emAnaPltMode emOutMode;
-
-                strFileName = "";
 
                 emOutMode = cData.arrList[0].emClass;
 
@@ -513,30 +507,28 @@ namespace SAngler
                 if (cData.arrList[0].emClass.Equals(emAnaPltMode.Guinier))
                 {
                     //   -- Guinier解析情報
-                    string strTemp = cData.arrResult[0].emAutorg.ToString();
-                    string strVer = cData.arrResult[0].AutorgVersion;
-                    m_File.WriteLine("# Guinier analysis: {0} {1}", strTemp, strVer);                    
+                    m_File.WriteLine("# Guinier analysis: {0} {1}", cData.arrResult[0].emAutorg, cData.arrResult[0].AutorgVersion);                    
                 }
 
                 // ファイル名の取得
                 m_File.WriteLine("# No.\tFile\tFactor\tConc");
                 for (int jj = 0; jj < cData.arrList.Count; jj++)
                 {
-                    strFileName = string.Format("# {0:00}\t{1}\t{2}\t{3}",
+                    strHeader = string.Format("# {0:00}\t{1}\t{2}\t{3}",
                         jj + 1,
                         cData.arrList[jj].sFileName,
                         cData.arrList[jj].cShowData.dFactor.ToString(clsCommonUtil.getFormatToString(this.DigitConcFactor)),
                         cData.arrList[jj].cShowData.dConc.ToString(clsCommonUtil.getFormatToString(this.DigitConcFactor)));
-                    m_File.WriteLine(strFileName);
+                    m_File.WriteLine(strHeader);
                 }
 
                 m_File.WriteLine("##");
 
                 // 出力するX軸、Y軸の意味の取得
-                strFileName = GetOutputLabelDescription(cData.arrList[0].emClass, double.NaN);
+                strHeader = GetOutputLabelDescription(cData.arrList[0].emClass, double.NaN);
 
                 // X軸、Y軸の意味書き込み
-                m_File.WriteLine(strFileName);
+                m_File.WriteLine(strHeader);
 
                 m_File.WriteLine("##");
 
@@ -560,9 +552,9 @@ namespace SAngler
                     dFactor[jj] = cData.arrList[jj].cShowData.dFactor;
                 }
 
-                strFileName = GetOutputLabel(cData.arrList[0].emClass, dFactor, bLine, cData.arrList.Count);
+                strHeader = GetOutputLabel(cData.arrList[0].emClass, dFactor, bLine, cData.arrList.Count);
                 // 出力データ項目ラベル（データ番号後置加算式）
-                m_File.WriteLine(strFileName);
+                m_File.WriteLine(strHeader);
 
                 // 出力データ内容
                 for (int jj = 0; jj < cData.arrList[0].cShowData.arrData.Count; jj++)
@@ -621,7 +613,7 @@ namespace SAngler
             try
             {
                 string strLine = "";
-                string strFileName = "";
+                string strHeader = "";
                 string strPostFile = "";
 
                 double[] dFactor = new double[1] { 0 };
@@ -774,10 +766,10 @@ namespace SAngler
                 }
 
                 // 出力するX軸、Y軸の意味の取得
-                strFileName = GetOutputLabelDescription(cData.emClass, dFactor[0]);
+                strHeader = GetOutputLabelDescription(cData.emClass, dFactor[0]);
 
                 // X軸、Y軸の意味書き込み
-                m_File.WriteLine(strFileName);
+                m_File.WriteLine(strHeader);
 
                 // 出力データ項目ラベルの取得
 
@@ -790,10 +782,10 @@ namespace SAngler
                     bLine[0] = cResult.LineEnable;
                 }
 
-                strFileName = GetOutputLabel(cData.emClass, dFactor, bLine, 1);
+                strHeader = GetOutputLabel(cData.emClass, dFactor, bLine, 1);
 
                 // 出力データ項目ラベル
-                m_File.WriteLine(strFileName);
+                m_File.WriteLine(strHeader);
 
                 // 出力データ内容
                 for (int jj = 0; jj < cData.cShowData.arrData.Count; jj++)
@@ -870,7 +862,6 @@ namespace SAngler
         private string GetOutputLabelDescription(emAnaPltMode emCls, double dFactor)
         {
             string strOut = "";
-            string strTemp = "";
             string strX1 = "";
             string strSgm = "";
             string strNmz = "";
